@@ -19,9 +19,9 @@ namespace UnityEngine {
 			copy.name = original.name + "(Clone)";
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
-			foreach (var (from, to) in map)
+			foreach (var (from, to) in map.Where(pair => pair.Key is Component))
 				foreach (var f in from.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-					if (from is Component && (f.IsPublic || f.IsDefined(typeof(SerializeField)))) {
+					if (f.IsPublic || f.IsDefined(typeof(SerializeField))) {
 						var value = f.GetValue(from);
 						f.SetValue(to, value != null && map.TryGetValue(value, out var mapped) ? mapped : value);
 					}
