@@ -275,8 +275,10 @@ namespace UnityEngine {
 		static bool wasHeld;
 
 		/// <summary>Takes a prefab that the host keeps out of the frame loop.</summary>
-		public static void Keep(GameObject prefab) {
-			foreach (var t in prefab.GetComponentsInChildren<Transform>()) live.Remove(t.gameObject);
+		public static void Keep(GameObject prefab) => Remove(prefab);
+
+		static void Remove(GameObject go) {
+			foreach (var t in go.GetComponentsInChildren<Transform>()) live.Remove(t.gameObject);
 		}
 
 		/// <summary>Ends the scene's objects and builds the named one from the host's build settings.</summary>
@@ -333,8 +335,7 @@ namespace UnityEngine {
 
 			foreach (var b in behaviours.Where(b => b.enabled)) Call(b, "Update");
 
-			foreach (var go in destroyed)
-				foreach (var t in go.GetComponentsInChildren<Transform>()) live.Remove(t.gameObject);
+			destroyed.ForEach(Remove);
 			destroyed.Clear();
 			if (loading != null) Load(loading);
 			Input.key = KeyCode.None;
