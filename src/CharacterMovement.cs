@@ -200,7 +200,7 @@ public class CharacterMovement : MonoBehaviour {
 	void OnMouseUp() {
 		if (isSelected) {
 			anim.SetBool ("isUp", false);
-			aud.Stop ();
+			aud2.Stop ();
 			// The bin is found by casting straight down from the drop point.
 			RaycastHit2D hit = Physics2D.Raycast (transform.position, -Vector2.up);
 			if (hit.collider != null) {

@@ -43,9 +43,11 @@ public class WorldHandler : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// Inside the last timeWhistleBeforeSpawn seconds, Play is called every frame.
+		// The whistle plays once, timeWhistleBeforeSpawn seconds before a wave; the countdown then
+		// waits for the next wave to set it again.
 		if (currentWaveWhistleInterval <= timeWhistleBeforeSpawn) {
 			aud.Play ();
+			currentWaveWhistleInterval = float.PositiveInfinity;
 		} else {
 			currentWaveWhistleInterval -= Time.deltaTime;
 		}

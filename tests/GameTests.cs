@@ -116,7 +116,9 @@ public class GameTests {
 		Assert.False(whistle.isPlaying);
 		Wait(1);
 		Assert.True(whistle.isPlaying);
-		Wait(9);
+		Wait(1);
+		Assert.True(whistle.time > 1);
+		Wait(8);
 		Assert.Equal(15, Citizens().Length);
 	}
 

@@ -258,8 +258,11 @@ namespace UnityEngine {
 
 	/// <summary>Makes no sound: it only knows whether it is playing.</summary>
 	public class AudioSource : Behaviour {
+		float started;
 		public bool isPlaying { get; private set; }
-		public void Play() => isPlaying = true;
+		/// <summary>Seconds since Play; Play starts the clip again from 0.</summary>
+		public float time => isPlaying ? Time.time - started : 0;
+		public void Play() { isPlaying = true; started = Time.time; }
 		public void Stop() => isPlaying = false;
 	}
 
