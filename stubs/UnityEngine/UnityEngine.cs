@@ -256,7 +256,7 @@ namespace UnityEngine {
 		public void SetFloat(string name, float value) => parameters[name] = value;
 	}
 
-	/// <summary>Makes no sound: it only knows whether it is playing.</summary>
+	/// <summary>Makes no sound: it only knows whether it is playing, and since when.</summary>
 	public class AudioSource : Behaviour {
 		float started;
 		public bool isPlaying { get; private set; }
