@@ -35,8 +35,7 @@ public class displayBio : MonoBehaviour {
 		{
 			// The text objects must keep these exact names; a missing one stays null and ShowText
 			// fails.
-			string name = t.name;
-			switch (name)
+			switch (t.name)
 			{
 			case "Bio Name":
 				this.textName =  t;
