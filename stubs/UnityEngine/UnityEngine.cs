@@ -258,11 +258,11 @@ namespace UnityEngine {
 
 	/// <summary>Makes no sound: it only knows whether it is playing, and since when.</summary>
 	public class AudioSource : Behaviour {
-		float started;
+		float playedAt;
 		public bool isPlaying { get; private set; }
 		/// <summary>Seconds since Play; Play starts the clip again from 0.</summary>
-		public float time => isPlaying ? Time.time - started : 0;
-		public void Play() { isPlaying = true; started = Time.time; }
+		public float time => isPlaying ? Time.time - playedAt : 0;
+		public void Play() { isPlaying = true; playedAt = Time.time; }
 		public void Stop() => isPlaying = false;
 	}
 
