@@ -31,7 +31,7 @@ public class CharacterMovement : MonoBehaviour {
 	private WorldHandler world;
 	public bool invincible = false;
 	public bool movable;
-	private BarrierController.MovementDirection characterMovement;
+	private BarrierController.MovementDirection movementDirection;
 	private Animator anim;
 	private float pickupTime;
 	private AudioSource aud;
@@ -47,7 +47,7 @@ public class CharacterMovement : MonoBehaviour {
 		charInfo = gameObject.GetComponent<CharacterInfo>();
 		world = FindObjectOfType<WorldHandler> ();
 		// Citizens start heading up until a barrier changes their direction.
-		characterMovement = BarrierController.MovementDirection.UP;
+		movementDirection = BarrierController.MovementDirection.UP;
 		anim = gameObject.GetComponent<Animator> ();
 		aud = gameObject.GetComponent<AudioSource>();
 	}
@@ -105,7 +105,7 @@ public class CharacterMovement : MonoBehaviour {
 				tChange = Time.time + UnityEngine.Random.Range (0.5f, 1.5f); // random number between 0.5 and 1.5
 			}
 			Vector3 direction;
-			switch(characterMovement) {
+			switch(movementDirection) {
 			case BarrierController.MovementDirection.RIGHT:
 				direction = new Vector3 (2.0f, 0, 0);
 				break;
@@ -288,6 +288,6 @@ public class CharacterMovement : MonoBehaviour {
 	}
 
 	public void SetMovement(BarrierController.MovementDirection direction) {
-		characterMovement = direction;
+		movementDirection = direction;
 	}
 }
